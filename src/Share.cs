@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Share : MonoBehaviour
+{
+    [Tooltip("The last screenshot, from GameManager.ScreenshotAction")]
+    public Texture2D texture;
+}
