@@ -644,8 +644,9 @@ public class CreateSkin : MonoBehaviour
             skins.Add(currentSkinStructure);
 
             GameObject storeSkin = Instantiate(skinStorePrfb);
-            // This name uses the "skinCount" key, not the "skinsCount" key that is written below.
-            storeSkin.name = "Element (" + PlayerPrefs.GetInt("skinCount") + ")";
+            // The count saved under "skinsCount" is still the one before this skin, so it is the new
+            // skin's index, as loaded elements are named.
+            storeSkin.name = "Element (" + PlayerPrefs.GetInt("skinsCount") + ")";
             storeSkin.transform.SetParent(skinsStoreParent);
             storeSkin.transform.localScale = Vector2.one;
             // The store picture is a copy made before currentSkin is moved to the play parent and

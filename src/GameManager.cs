@@ -714,6 +714,7 @@ public class GameManager : MonoBehaviour
     public void GameOver()
     {
         isGameOver = true;
+        gameStatus = 2;
         Score sc = score.GetComponent<Score>();
 
         if (sc.currentScore > sc.bestScore)
@@ -1719,7 +1720,7 @@ public class GameManager : MonoBehaviour
         if (success)
         {
             // Submits the stored best score once the Game Center login succeeds.
-            ReportScore(score.GetComponent<Score>().bestScore, "leaderbordId");
+            ReportScore(score.GetComponent<Score>().bestScore, leaderbordId);
         }
     }
 
@@ -2058,6 +2059,7 @@ public class GameManager : MonoBehaviour
                 rewardVideo = RewardBasedVideoAd.Instance;
                 AdRequest request2 = new AdRequest.Builder().Build();
                 interstitial = new InterstitialAd(adUnitId);
+                interstitialAdAndroid = new StartApp.InterstitialAdAndroid();
                 AdRequest request3 = new AdRequest.Builder().Build();
 
                 AppLovin.SetSdkKey(SDKKey);

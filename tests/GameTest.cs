@@ -21,6 +21,7 @@ public abstract class GameTest
         console = Console.Out;
         output = new StringWriter();
         Console.SetOut(output);
+        EngineHost.Reset(TestContext.CurrentContext.TestDirectory, folder, Path.Combine(folder, "cache"));
     }
 
     [TearDown]
