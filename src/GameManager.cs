@@ -1429,7 +1429,8 @@ public class GameManager : MonoBehaviour
                     }
                     break;
                 default:
-                    if (SkinsSimple[id] == 1)
+                    // Ids past the end of SkinsSimple are subscription-only skins, so they open premium.
+                    if (id < SkinsSimple.Length && SkinsSimple[id] == 1)
                     {
                         for (int i = 0; i < SkinsSimple.Length; i++)
                         {

@@ -16,4 +16,18 @@ public class StartupTests : GameTest
         Assert.AreEqual(1, Count("AdMob banner shown"));
         Assert.IsTrue(gm.bannerShow);
     }
+
+    [Test]
+    public void OfflineAtStartNothingLoadsUntilTheDeviceIsOnline()
+    {
+        Start();
+        Online(false);
+        Run(7);
+        Assert.AreEqual("", gm.txtStrokes2[0].text);
+        Assert.AreEqual(0, Count("AdMob banner shown"));
+        Online(true);
+        Run(7);
+        Assert.AreEqual("GET PREMIUM", gm.txtStrokes2[0].text);
+        Assert.AreEqual(1, Count("AdMob banner shown"));
+    }
 }
