@@ -772,7 +772,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            error = Application.online ? null : "Cannot connect to destination host";
+            EngineHost.Later(0, () => error = Application.online ? null : "Cannot connect to destination host");
             return new UnityWebRequestAsyncOperation { doneFrame = EngineHost.frame + 1 };
         }
     }
