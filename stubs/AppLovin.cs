@@ -17,12 +17,12 @@ public static class AppLovin
 
     public static void InitializeSdk()
     {
-        if (Application.internetReachability != NetworkReachability.NotReachable) PreloadInterstitial();
+        if (Application.online) PreloadInterstitial();
     }
 
     public static void PreloadInterstitial() => EngineHost.Later(1, () =>
     {
-        if (Application.internetReachability != NetworkReachability.NotReachable) preloaded = true;
+        if (Application.online) preloaded = true;
         else Send("LOADINTERFAILED");
     });
 

@@ -43,7 +43,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request) => EngineHost.Later(1, () =>
         {
-            if (Application.internetReachability == NetworkReachability.NotReachable)
+            if (!Application.online)
             {
                 OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No network" });
                 return;
@@ -71,7 +71,7 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string adUnitId) { }
 
         public void LoadAd(AdRequest request) =>
-            EngineHost.Later(1, () => loaded |= Application.internetReachability != NetworkReachability.NotReachable);
+            EngineHost.Later(1, () => loaded |= Application.online);
 
         public bool IsLoaded() => loaded;
 
@@ -94,7 +94,7 @@ namespace GoogleMobileAds.Api
         internal static void Reset() => instance = null;
 
         public void LoadAd(AdRequest request, string adUnitId) =>
-            EngineHost.Later(1, () => loaded |= Application.internetReachability != NetworkReachability.NotReachable);
+            EngineHost.Later(1, () => loaded |= Application.online);
 
         public bool IsLoaded() => loaded;
 

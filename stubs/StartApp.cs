@@ -50,7 +50,7 @@ namespace StartApp
             EngineHost.Later(1, () =>
             {
                 loading = false;
-                loaded |= Application.internetReachability != NetworkReachability.NotReachable;
+                loaded |= Application.online;
                 if (loaded && showAsked) Show();
                 showAsked = false;
             });

@@ -392,7 +392,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Quaternion localRotation = Quaternion.identity;
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
@@ -478,7 +478,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -623,7 +622,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         readonly int width, height;
-        Color32[] pixels;
+        readonly Color32[] pixels;
 
         public Texture2D(int width, int height)
         {
@@ -632,7 +631,7 @@ namespace UnityEngine
         }
 
         /// <summary>Nothing is rendered, so the screen it reads is blank.</summary>
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { pixels = new Color32[width * height]; }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void Apply() { }
 
         public byte[] EncodeToJPG(int quality)

@@ -45,5 +45,4 @@ public abstract class GameTest
     protected static bool Shown(string name) => GameObject.Find(name) != null;
     protected string[] Printed => output.ToString().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
     protected int Count(string line) => Printed.Count(l => l == line);
-    protected T Field<T>(string name) => (T)typeof(GameManager).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(gm);
 }
