@@ -158,10 +158,10 @@ public class CreateSkin : MonoBehaviour
             rightNav[i].SetActive(false);
         }
 
+        currentSkinStructure = new SkinStructure();
+
         eyesSlider.value = 0.85f;
         eyesbrowSlider.value = 0.85f;
-
-        currentSkinStructure = new SkinStructure();
     }
 
     void InvokeInstantiate()
@@ -878,6 +878,7 @@ public class CreateSkin : MonoBehaviour
                     eyes.transform.localPosition = face.GetComponent<SelfSkin>().eyesPosition;
                     var v1 = skinDataSerializable[i].eyesSize;
                     eyes.transform.localScale = new Vector2(v1, v1);
+                    face.GetComponent<SelfSkin>().eyesScale = v1;
                     ss.eyes = eyes;
                 }
                 //---
@@ -890,6 +891,7 @@ public class CreateSkin : MonoBehaviour
                     eyesbrow.transform.localPosition = face.GetComponent<SelfSkin>().eyesbrowPosition;
                     var v2 = skinDataSerializable[i].eyesbrowSize;
                     eyesbrow.transform.localScale = new Vector2(v2, v2);
+                    face.GetComponent<SelfSkin>().eyesbrowScale = v2;
                     ss.eyesbrow = eyesbrow;
                 }
                 //---

@@ -254,11 +254,6 @@ public class GameManager : MonoBehaviour
 
         LoadData();
 
-        if (Application.platform == RuntimePlatform.IPhonePlayer)
-        {
-            Social.localUser.Authenticate(ProcessAuthentication);
-        }
-
         playerSource = player.GetComponent<AudioSource>();
         source = GetComponent<AudioSource>();
         // A missing key reads as 0, so sound is on by default.
@@ -2036,6 +2031,11 @@ public class GameManager : MonoBehaviour
             strokes = result.Split("\n"[0]);
             SDKKey = strokes[0];
             leaderbordId = strokes[1];
+            // The login reports the best score to this board, so it is asked for once the id is read.
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+            {
+                Social.localUser.Authenticate(ProcessAuthentication);
+            }
             appId = strokes[2];
             adUnitId = strokes[3];
             rewardUnitId = strokes[4];

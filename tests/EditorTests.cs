@@ -228,15 +228,20 @@ public class EditorTests : GameTest
     public void SavedSkinsComeBackAtTheNextStart()
     {
         Ready();
+        // Each skin as it was saved: the next NewSkin's slider reset must not change it.
+        var saved = new List<string>();
         NewSkin(3, 4, 1, 2, 8);
         editor.eyesSlider.value = 0.6f;
+        editor.eyesbrowSlider.value = 0.7f;
         Save();
+        saved.Add(Describe(editor.skins[0]));
         NewSkin(11, 10, 2, 3, 4);
         Save();
+        saved.Add(Describe(editor.skins[1]));
         NewSkin(5, -1, 0, 0, 9);
         Save();
+        saved.Add(Describe(editor.skins[2]));
         Click(2);
-        var saved = editor.skins.Select(Describe).ToList();
 
         Start();
         Run(5);
@@ -251,6 +256,13 @@ public class EditorTests : GameTest
         Assert.IsTrue(editor.skinsElementsStore[0].GetComponent<Image>().enabled);
         Assert.IsFalse(editor.skinsElementsStore[2].GetComponent<Image>().enabled);
         Assert.IsTrue(editor.skinsElements[0].activeSelf && !editor.skinsElements[2].activeSelf);
+
+        // A save after the start writes the loaded skins with the sizes they came with.
+        NewSkin(1, -1, 1, 1, -1);
+        Save();
+        Start();
+        Run(5);
+        Assert.AreEqual(saved, editor.skins.Take(3).Select(Describe).ToList());
     }
 
     static string Describe(CreateSkin.SkinStructure s)

@@ -204,9 +204,7 @@ public class MenuTests : GameTest
         Run(4.1);
         gm.ShowLeaderboard();
         Assert.AreEqual(1, Count("Leaderboard shown"));
-        Assert.AreEqual(1, Printed.Count(l => l.StartsWith("Leaderboard: score 7 reported")));
-        // The platform's login answer, when it comes after id.txt was read.
-        gm.gameObject.SendMessage("ProcessAuthentication", true);
+        Assert.AreEqual(1, Printed.Count(l => l.StartsWith("Leaderboard: score")));
         Assert.AreEqual(1, Count("Leaderboard: score 7 reported to \"leaderboard-id-placeholder\""));
     }
 
