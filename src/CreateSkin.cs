@@ -593,6 +593,7 @@ public class CreateSkin : MonoBehaviour
         {
             action(true);
         }
+        request.Dispose();
     }
 
     public void SaveSkin(string type)
@@ -659,14 +660,14 @@ public class CreateSkin : MonoBehaviour
             AddListener(storeSkin.GetComponent<Button>(), skins.Count - 1);
             skinsElementsStore.Add(storeSkin);
 
-            //Accessories rotation fix
-            for (int i = 0; i < storeSkinPicture.transform.childCount; i++)
+            //Accessories rotation fix: the holders are under the face by now
+            for (int i = 0; i < storeSkinPicture.transform.GetChild(0).GetChild(0).childCount; i++)
             {
-                if (storeSkinPicture.transform.GetChild(i).name.Equals("Accessories") && storeSkinPicture.transform.GetChild(i).childCount > 0)
+                if (storeSkinPicture.transform.GetChild(0).GetChild(0).GetChild(i).name.Equals("Accessories") && storeSkinPicture.transform.GetChild(0).GetChild(0).GetChild(i).childCount > 0)
                 {
-                    if (storeSkinPicture.transform.GetChild(i).GetChild(0).GetComponent<SelfSkin>().id.Equals(1))
+                    if (storeSkinPicture.transform.GetChild(0).GetChild(0).GetChild(i).GetChild(0).GetComponent<SelfSkin>().id.Equals(1))
                     {
-                        storeSkinPicture.transform.GetChild(i).GetChild(0).GetChild(0).GetComponent<DistanceJoint2D>().distance = 0.1f;
+                        storeSkinPicture.transform.GetChild(0).GetChild(0).GetChild(i).GetChild(0).GetChild(0).GetComponent<DistanceJoint2D>().distance = 0.1f;
                     }
                 }
             }
@@ -1065,7 +1066,8 @@ public class CreateSkin : MonoBehaviour
             skinsStatus[id] = 1;
             PlayerPrefs.SetInt("mySkinStatus" + id.ToString(), 1);
 
-            for (int i = 0; i < PlayerPrefs.GetInt("skinsCount"); i++)
+            // A skin being saved is in the store before "skinsCount" counts it, so every element is cleared.
+            for (int i = 0; i < skinsElementsStore.Count; i++)
             {
                 skinsElementsStore[i].GetComponent<Image>().enabled = false;
             }

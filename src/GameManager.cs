@@ -240,6 +240,7 @@ public class GameManager : MonoBehaviour
         {
             action(true);
         }
+        www.Dispose();
     }
 
     // Start is called before the first frame update
@@ -587,7 +588,7 @@ public class GameManager : MonoBehaviour
                 for (int i = 0; i < SkinsSubscribe.Length; i++)
                 {
                     SkinsSubscribe[i] = PlayerPrefs.GetInt("SkinsSubscribe" + i);
-                    if (SkinsSimple[i] == 2)
+                    if (i < SkinsSimple.Length && SkinsSimple[i] == 2)
                     {
                         Skins[i].SetActive(true);
                     }
@@ -622,7 +623,7 @@ public class GameManager : MonoBehaviour
         Rigidbody2D rb = player.GetComponent<Rigidbody2D>();
         rb.simulated = true;
         rb.constraints = RigidbodyConstraints2D.FreezeRotation;
-        rb.constraints = RigidbodyConstraints2D.FreezePositionX;
+        rb.constraints |= RigidbodyConstraints2D.FreezePositionX;
         player.transform.rotation = Quaternion.Euler(Vector3.zero);
         PolygonCollider2D[] collider2Ds = player.GetComponents<PolygonCollider2D>();
         for (int i = 0; i < collider2Ds.Length; i++)
@@ -661,24 +662,23 @@ public class GameManager : MonoBehaviour
         }
         RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height - (int)shareSize, 24);
 
-        renderTexture = Camera.main.targetTexture;
-        RenderTexture.active = renderTexture;
+        RenderTexture.active = Camera.main.targetTexture;
         Texture2D texture = new Texture2D(Screen.width, Screen.height - (int)shareSize);
         // Reading starts shareSize pixels above the bottom, so the bottom strip is left out of the
         // shared image.
-        texture.ReadPixels(new Rect(0, (int)shareSize, Screen.width, Screen.height), 0, 0, false);
+        texture.ReadPixels(new Rect(0, (int)shareSize, Screen.width, Screen.height - (int)shareSize), 0, 0, false);
         texture.Apply();
         // Share receives a reference to this texture, not a copy.
         GetComponent<Share>().texture = null;
         GetComponent<Share>().texture = texture;
         yield return new WaitForEndOfFrame();
 
-        // The date part is "yyyyMMdd"; the time part follows so repeated shots on one day get
-        // different file names.
+        // The date part is "yyyyMMdd"; the time part "HHmmss" follows so shots on one day get
+        // different file names unless they fall in the same second.
         screenshotDate = "";
         screenshotDate += System.DateTime.Today.ToString("yyyyMMdd");
-        screenshotDate += System.DateTime.Now.ToString("smh");
-        String screenshotPath = Path.Combine(Application.temporaryCachePath, "Screenshot" + screenshotDate + ".png");
+        screenshotDate += System.DateTime.Now.ToString("HHmmss");
+        String screenshotPath = Path.Combine(Application.temporaryCachePath, "Screenshot" + screenshotDate + ".jpg");
         Debug.Log(screenshotPath);
         System.IO.File.WriteAllBytes(screenshotPath, texture.EncodeToJPG(100));
         DestroyImmediate(renderTexture);
@@ -1600,7 +1600,7 @@ public class GameManager : MonoBehaviour
                     SkinsElementsHome[i].GetComponent<Image>().enabled = false;
                 }
                 SkinsElements[id].GetComponent<Image>().enabled = true;
-                SkinsElementsHome[id].GetComponent<Image>().enabled = false;
+                SkinsElementsHome[id].GetComponent<Image>().enabled = true;
                 for (int i = 0; i < Skins.Length; i++)
                 {
                     Skins[i].SetActive(false);
@@ -2145,14 +2145,15 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    // With no ad ready the flag stays set, so the next ad close from any source is
-                    // treated as a save.
+                    // With no ad ready the flag is cleared, so a later ad close is not taken as a save.
+                    isSaveCreatingSkin = false;
                     noAdsMore.SetActive(true);
                     Invoke("NoAdsMore", 1);
                 }
                 break;
             //premium
             case 1:
+                isSaveCreatingSkin = false;
                 premium.SetActive(true);
                 buttonClosePremium.SetActive(true);
                 break;

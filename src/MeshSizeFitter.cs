@@ -40,9 +40,9 @@ public class MeshSizeFitter : MonoBehaviour
             plusHeight = 0f;
         }
 
-        // Height/width here divides ints, so 1920x1080 gives 1 and subtracts 10; the result is y
-        // minus 10 plus 600, applied every Start.
-        this.transform.localScale = new Vector2(rect.width - 20, this.transform.localScale.y - Screen.height / Screen.width * (Screen.height / Screen.width) * 10 + 500 + 100);
+        // The squared height/width factor is used, so 1920x1080 gives 1.78 and subtracts 31.6; the
+        // result is applied every Start.
+        this.transform.localScale = new Vector2(rect.width - 20, this.transform.localScale.y - screenFactor * screenFactor * 10 + 500 + 100);
 
         this.btn.transform.localPosition = new Vector2(0, plusHeight);
         // This depends on the button position set just above, so the button must move first; the

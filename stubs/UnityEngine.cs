@@ -630,8 +630,13 @@ namespace UnityEngine
             pixels = new Color32[width * height];
         }
 
-        /// <summary>Nothing is rendered, so the screen it reads is blank.</summary>
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+        /// <summary>Nothing is rendered, so the screen it reads is blank. As in Unity, a rectangle that leaves the screen or the texture is an error.</summary>
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            if (source.x < 0 || source.y < 0 || source.x + source.width > Screen.width || source.y + source.height > Screen.height
+                || destX + source.width > width || destY + source.height > height)
+                throw new ArgumentException("Trying to read pixel out of bounds");
+        }
         public void Apply() { }
 
         public byte[] EncodeToJPG(int quality)
@@ -764,10 +769,11 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     /// <summary>Connects nowhere: done on the next frame, with a connection error while the device is offline.</summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public string url, error;
         public UnityWebRequest(string url) { this.url = url; }
+        public void Dispose() { }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

@@ -188,8 +188,32 @@ public class EditorTests : GameTest
         Assert.AreEqual(2, PlayerPrefs.GetInt("skinsCount"));
         Assert.IsTrue(Shown("Element (1)"));
         Assert.AreSame(FaceOf(0), gm.player);
+        Assert.IsTrue(editor.skinsElementsStore[0].GetComponent<Image>().enabled);
+        Assert.IsFalse(editor.skinsElementsStore[1].GetComponent<Image>().enabled);
         Click(1);
         Assert.AreSame(FaceOf(1), gm.player);
+
+        // Before the ads have loaded nothing saves, and the continue ad that loads later resumes the
+        // round and saves nothing.
+        Start();
+        Run(3.1);
+        gm.SettingsAction();
+        NewSkin(1, -1, 1, 1, -1);
+        editor.InstantiateSavingSkin();
+        Run(0.1);
+        gm.SaveCreatingSkin(0);
+        Assert.IsTrue(Shown("No Ads"));
+        editor.CancelSkin();
+        gm.CloseSettingsAction();
+        Run(1);
+        gm.PressStart();
+        gm.GameOver();
+        Run(0.1);
+        gm.PressGameOverAds(0);
+        Run(0.6);
+        Assert.AreEqual(2, Count("AppLovin interstitial shown"));
+        Assert.AreEqual(1, gm.gameStatus);
+        Assert.AreEqual(2, PlayerPrefs.GetInt("skinsCount"));
     }
 
     [Test]
@@ -211,6 +235,18 @@ public class EditorTests : GameTest
         Assert.IsTrue(Shown("No Ads"));
         Assert.IsFalse(Shown("Save Panel"));
         Run(1);
+
+        // Premium left without subscribing: a continue ad later resumes the round and saves nothing.
+        Online(true);
+        gm.ClosePremiumAction();
+        editor.CancelSkin();
+        gm.PressStart();
+        gm.GameOver();
+        Run(0.1);
+        gm.PressGameOverAds(0);
+        Run(0.6);
+        Assert.AreEqual(1, gm.gameStatus);
+        Assert.IsFalse(File.Exists(DataFile));
     }
 
     [Test]

@@ -232,7 +232,7 @@ public class RoundTests : GameTest
         Assert.IsTrue(gm.gameOverElements[2].activeSelf);
         Assert.AreEqual("0 SAUSAGES", gm.ssTxtScore.text);
         Assert.IsFalse(gm.GetComponent<Probability>().stom.activeSelf);
-        var shot = Directory.GetFiles(Application.temporaryCachePath, "Screenshot*.png").Single();
+        var shot = Directory.GetFiles(Application.temporaryCachePath, "Screenshot*.jpg").Single();
         var bytes = File.ReadAllBytes(shot);
         Assert.AreEqual(new byte[] { 0xFF, 0xD8 }, bytes.Take(2).ToArray());
         Assert.IsNotNull((object)gm.GetComponent<Share>().texture);
@@ -250,6 +250,13 @@ public class RoundTests : GameTest
         Assert.IsFalse(Shown("Close Premium"));
         Run(0.6);
         Assert.IsTrue(Shown("Close Premium"));
+
+        // A subscription taken there: the free continue replaces the offer and the player stays shown.
+        PlayerPrefs.SetInt("subscribe", 1);
+        gm.LoadData();
+        Assert.IsTrue(gm.gameOverElements[1].activeSelf);
+        Assert.IsFalse(gm.gameOverElements[0].activeSelf);
+        Assert.IsTrue(gm.player.activeSelf);
     }
 
     [Test]
