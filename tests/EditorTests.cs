@@ -45,6 +45,16 @@ public class EditorTests : GameTest
         Run(1.2);
     }
 
+    /// <summary>A round, a death and the continue for an ad.</summary>
+    void PlayAndContinue()
+    {
+        gm.PressStart();
+        gm.GameOver();
+        Run(0.1);
+        gm.PressGameOverAds(0);
+        Run(0.6);
+    }
+
     GameObject FaceOf(int skin) => editor.skinsElements[skin].transform.GetChild(0).GetChild(0).gameObject;
     void Click(int element) => editor.skinsElementsStore.Single(e => e.name == "Element (" + element + ")").GetComponent<Button>().onClick.Invoke();
 
@@ -206,11 +216,7 @@ public class EditorTests : GameTest
         editor.CancelSkin();
         gm.CloseSettingsAction();
         Run(1);
-        gm.PressStart();
-        gm.GameOver();
-        Run(0.1);
-        gm.PressGameOverAds(0);
-        Run(0.6);
+        PlayAndContinue();
         Assert.AreEqual(2, Count("AppLovin interstitial shown"));
         Assert.AreEqual(1, gm.gameStatus);
         Assert.AreEqual(2, PlayerPrefs.GetInt("skinsCount"));
@@ -240,11 +246,7 @@ public class EditorTests : GameTest
         Online(true);
         gm.ClosePremiumAction();
         editor.CancelSkin();
-        gm.PressStart();
-        gm.GameOver();
-        Run(0.1);
-        gm.PressGameOverAds(0);
-        Run(0.6);
+        PlayAndContinue();
         Assert.AreEqual(1, gm.gameStatus);
         Assert.IsFalse(File.Exists(DataFile));
     }
