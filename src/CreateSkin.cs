@@ -362,18 +362,18 @@ public class CreateSkin : MonoBehaviour
                 obj.transform.localPosition = currentSkinStructure.face.GetComponent<SelfSkin>().eyesPosition; //localPosition
 
                 //Size change because of slider eyes
-                var v1 = eyesSlider.value;
-                obj.transform.localScale = new Vector2(v1, v1);
-                currentSkinStructure.face.GetComponent<SelfSkin>().eyesScale = v1;
+                var eyesSize = eyesSlider.value;
+                obj.transform.localScale = new Vector2(eyesSize, eyesSize);
+                currentSkinStructure.face.GetComponent<SelfSkin>().eyesScale = eyesSize;
                 break;
             case 3:
                 currentSkinStructure.eyesbrow = obj;
                 obj.transform.localPosition = currentSkinStructure.face.GetComponent<SelfSkin>().eyesbrowPosition; //localPosition
 
                 //Size change because of slider eyesbrow
-                var v2 = eyesbrowSlider.value;
-                obj.transform.localScale = new Vector2(v2, v2);
-                currentSkinStructure.face.GetComponent<SelfSkin>().eyesbrowScale = v2;
+                var eyesbrowSize = eyesbrowSlider.value;
+                obj.transform.localScale = new Vector2(eyesbrowSize, eyesbrowSize);
+                currentSkinStructure.face.GetComponent<SelfSkin>().eyesbrowScale = eyesbrowSize;
                 break;
             case 4:
                 currentSkinStructure.accessories = obj;
@@ -877,9 +877,9 @@ public class CreateSkin : MonoBehaviour
                     GameObject eyes = Instantiate(eyesPrfbs[skinDataSerializable[i].eyesId]);
                     eyes.transform.SetParent(skin.transform.GetChild(2).transform, false);
                     eyes.transform.localPosition = face.GetComponent<SelfSkin>().eyesPosition;
-                    var v1 = skinDataSerializable[i].eyesSize;
-                    eyes.transform.localScale = new Vector2(v1, v1);
-                    face.GetComponent<SelfSkin>().eyesScale = v1;
+                    var eyesSize = skinDataSerializable[i].eyesSize;
+                    eyes.transform.localScale = new Vector2(eyesSize, eyesSize);
+                    face.GetComponent<SelfSkin>().eyesScale = eyesSize;
                     ss.eyes = eyes;
                 }
                 //---
@@ -890,9 +890,9 @@ public class CreateSkin : MonoBehaviour
                     GameObject eyesbrow = Instantiate(eyesbrowPrfbs[skinDataSerializable[i].eyesbrowId]);
                     eyesbrow.transform.SetParent(skin.transform.GetChild(3).transform, false);
                     eyesbrow.transform.localPosition = face.GetComponent<SelfSkin>().eyesbrowPosition;
-                    var v2 = skinDataSerializable[i].eyesbrowSize;
-                    eyesbrow.transform.localScale = new Vector2(v2, v2);
-                    face.GetComponent<SelfSkin>().eyesbrowScale = v2;
+                    var eyesbrowSize = skinDataSerializable[i].eyesbrowSize;
+                    eyesbrow.transform.localScale = new Vector2(eyesbrowSize, eyesbrowSize);
+                    face.GetComponent<SelfSkin>().eyesbrowScale = eyesbrowSize;
                     ss.eyesbrow = eyesbrow;
                 }
                 //---
@@ -1102,7 +1102,7 @@ public class CreateSkin : MonoBehaviour
     public void LoadSelectSkin()
     {
         // This is set when any saved status marks a skin as selected.
-        bool LL = false;
+        bool anySelected = false;
 
         if (skins.Count > 0)
         {
@@ -1120,7 +1120,7 @@ public class CreateSkin : MonoBehaviour
                 }
                 else
                 {
-                    LL = true;
+                    anySelected = true;
 
                     skinsElementsStore[i].GetComponent<Image>().enabled = true;
 
@@ -1132,7 +1132,7 @@ public class CreateSkin : MonoBehaviour
                 }
             }
 
-            if (!LL) //NO SKIN IS SELECTED
+            if (!anySelected) //NO SKIN IS SELECTED
             {
                 // When no skin is marked, the first one is selected. The recursive call then finds
                 // it marked and does not repeat this step.
@@ -1178,10 +1178,10 @@ public class CreateSkin : MonoBehaviour
             skinsElements[i] = skinEl;
             skinsElements[i + 1] = skinEl2;
 
-            GameObject skinEl1 = skinsElementsStore[i + 1];
-            GameObject skinEl3 = skinsElementsStore[i];
-            skinsElementsStore[i] = skinEl1;
-            skinsElementsStore[i + 1] = skinEl3;
+            GameObject skinElStore = skinsElementsStore[i + 1];
+            GameObject skinElStore2 = skinsElementsStore[i];
+            skinsElementsStore[i] = skinElStore;
+            skinsElementsStore[i + 1] = skinElStore2;
         }
 
         // Buttons from the deleted position onward have new indexes, so their old captured index

@@ -152,21 +152,21 @@ public class GameManager : MonoBehaviour
     }
     private IEnumerator Listener()
     {
-        bool isC = false;
+        bool isConnected = false;
         // Polls every three seconds until a check succeeds. Each check runs in its own coroutine,
-        // so a slow reply can set isC during a later wait, and several checks may be in flight at
-        // once.
-        while (isC is false)
+        // so a slow reply can set isConnected during a later wait, and several checks may be in
+        // flight at once.
+        while (isConnected is false)
         {
             StartCoroutine(InternetConnection(isConnection =>
             {
                 if (isConnection)
                 {
-                    isC = true;
+                    isConnected = true;
                 }
                 else
                 {
-                    isC = false;
+                    isConnected = false;
                 }
             }));
             Debug.Log("VOT TAK VOT");
