@@ -184,8 +184,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private IEnumerator CheckInetConnection()
     {
-        int i = 0;
-        while (i == 0)
+        while (true)
         {
             StartCoroutine(InternetConnection(isConnection =>
             {
@@ -365,7 +364,7 @@ public class GameManager : MonoBehaviour
         }
 
         // Subscribers never reserve banner space, whatever the ad callbacks set.
-        if (subscribe.Equals(1 ))
+        if (subscribe.Equals(1))
         {
             bannerShow = false;
         }
@@ -643,8 +642,6 @@ public class GameManager : MonoBehaviour
         ssTxtScore.text = score.GetComponent<Score>().currentScore + " SAUSAGES";
         finallyShot.SetActive(true);
         blurPanel.SetActive(true);
-        float currentResolutionRatio = (float)Screen.height / (float)Screen.width;
-
         borderFinallyShot.SetActive(true);
         homeBtn.SetActive(true);
         float shareSize = 0;
@@ -652,7 +649,7 @@ public class GameManager : MonoBehaviour
         // On screens taller than 2:1, half of ConstraintDevice.shareSize is cut from the bottom;
         // otherwise a quarter. For example, a shareSize of 400 cuts 200 px on a 2.1 ratio phone
         // and 100 px on a 16:9 one.
-        if ((float)Screen.height / (float)Screen.width > 2)
+        if ((float)Screen.height / Screen.width > 2)
         {
             shareSize = borderFinallyShot.GetComponent<ConstraintDevice>().shareSize / 2;
         }
@@ -669,7 +666,6 @@ public class GameManager : MonoBehaviour
         texture.ReadPixels(new Rect(0, (int)shareSize, Screen.width, Screen.height - (int)shareSize), 0, 0, false);
         texture.Apply();
         // Share receives a reference to this texture, not a copy.
-        GetComponent<Share>().texture = null;
         GetComponent<Share>().texture = texture;
         yield return new WaitForEndOfFrame();
 
@@ -1183,7 +1179,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void DoneSkinAction()
     {
-        if ((mySkins.activeSelf == true && createSkin.skins.Count > 0))
+        if (mySkins.activeSelf == true && createSkin.skins.Count > 0)
         {
             PlayerPrefs.SetInt("skinType", 1);
         }
@@ -1369,7 +1365,7 @@ public class GameManager : MonoBehaviour
                             if (isConnection)
                             {
                                 loadingPage.SetActive(false);
-                                if (rewardVideo.IsLoaded().Equals(true) || (AppLovin.IsPreloadedInterstitialVideo().Equals(true)))
+                                if (rewardVideo.IsLoaded().Equals(true) || AppLovin.IsPreloadedInterstitialVideo().Equals(true))
                                 {
                                     openSkin.SetActive(true);
                                 }

@@ -22,7 +22,7 @@ public class MeshSizeFitter : MonoBehaviour
     {
         Rect rect = obj.GetComponent<RectTransform>().rect;
 
-        float screenFactor = (float)Screen.height / (float)Screen.width;
+        float screenFactor = (float)Screen.height / Screen.width;
 
         float plusHeight = 0;
 
