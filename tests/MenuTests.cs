@@ -53,7 +53,7 @@ public class MenuTests : GameTest
         gm.SkinAction(2);
         Assert.IsTrue(Shown("Premium"));
         gm.ClosePremiumAction();
-        gm.SkinAction(22);
+        gm.SkinAction(GameScene.SimpleSkins);
         Assert.IsTrue(Shown("Premium"));
         Assert.AreSame(gm.Skins[0], gm.player);
     }
